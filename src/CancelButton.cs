@@ -15,9 +15,9 @@ public class CancelButton : MonoBehaviour {
 	
 	}
 
-	void OnPress() {
+	void OnPress(bool isPressed) {
 		if (PressName != null) {
-			GetComponentInChildren<UISprite>().spriteName = PressName;
+			GetComponentInChildren<UISprite>().spriteName = isPressed ? PressName : NormalName;
 		}
 	}
 	

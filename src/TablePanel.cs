@@ -29,6 +29,8 @@ public class TablePanel : MonoBehaviour
 
 	// 每次滑动产生的最新的数字
 	private int LastCreatVaule = 0;
+	// The tile that the last merge created.
+	private NumberContent LastCreatContent;
 
 	/// <summary>
 	/// Cell (i,j) sits at x = 50 + SizeX*j and y = -50 - SizeY*i. For example, cell (3,3) is at
@@ -112,8 +114,8 @@ public class TablePanel : MonoBehaviour
 
 		if(!this.RecoverPlayerData())
 		{
-			// The board is built after a delay. Items stays null until then, so a swipe in the
-			// first 0.5 s would reach a null grid.
+			// The board is built after a delay. Items stays null until then, and swipes are
+			// ignored.
 			this.Invoke("InitNumberItem",0.5f);
 		}
 
@@ -147,8 +149,9 @@ public class TablePanel : MonoBehaviour
 
 	private void OnFingerSwipe(int fingerIndex, Vector2 startPos, FingerGestures.SwipeDirection direction, float velocity)
 	{
-		// Swipes are ignored while a victory, game-over or help dialogue is open.
-		if(this.FatherPanel.DialogueOpen) return;
+		// Swipes are ignored while a victory, game-over or help dialogue is open, or before the board
+		// is built.
+		if(this.FatherPanel.DialogueOpen || this.Items==null) return;
 		this.MergeAudioIndex = 0;
 		// The full blocked-board check only runs when at least 14 tile objects are children. Tiles
 		// destroyed with a delay still count until they are gone.
@@ -805,11 +808,11 @@ public class TablePanel : MonoBehaviour
 								this.IsVictory = true;
 								break;
 							}
-							// Stops a freshly created value from merging again in the same line.
+							// Stops a freshly created tile from merging again in the same line.
 							// For example, 2,2,4 swiped left gives 4,4, not 8.
 							if(this.LastCreatVaule>0)
 							{
-								if(this.LastCreatVaule==DesContent.Value)
+								if(this.LastCreatContent==DesContent)
 								{
 									break;
 								}	
@@ -831,7 +834,7 @@ public class TablePanel : MonoBehaviour
 							this.Items[Row,Col].Content = null;
 							GameObject.Destroy(this.Items[Row,Index+Direction].Content.NumberSprite);
 							this.Items[Row,Index+Direction].Content = null;
-							this.Items[Row,Index+Direction].Content = this.CreatNumberContent(NewValue,DestoryPos);
+							this.Items[Row,Index+Direction].Content = this.LastCreatContent = this.CreatNumberContent(NewValue,DestoryPos);
 
 							// 记录上一次产生的number 
 							this.LastCreatVaule = NewValue;
@@ -913,7 +916,7 @@ public class TablePanel : MonoBehaviour
 
 							if(this.LastCreatVaule>0)
 							{
-								if(this.LastCreatVaule==DesContent.Value)
+								if(this.LastCreatContent==DesContent)
 								{
 									break;
 								}	
@@ -937,7 +940,7 @@ public class TablePanel : MonoBehaviour
 							
 							GameObject.Destroy(this.Items[Row,Index+Direction].Content.NumberSprite);
 							this.Items[Row,Index+Direction].Content = null;
-							this.Items[Row,Index+Direction].Content = this.CreatNumberContent(NewValue,DestoryPos);
+							this.Items[Row,Index+Direction].Content = this.LastCreatContent = this.CreatNumberContent(NewValue,DestoryPos);
 
 							
 
@@ -1111,7 +1114,7 @@ public class TablePanel : MonoBehaviour
 							// The same merge-once rule per column as the horizontal case.
 							if(this.LastCreatVaule>0)
 							{
-								if(this.LastCreatVaule==DesContent.Value)
+								if(this.LastCreatContent==DesContent)
 								{
 									break;
 								}	
@@ -1133,7 +1136,7 @@ public class TablePanel : MonoBehaviour
 
 							GameObject.Destroy(this.Items[Index+Direction,Col].Content.NumberSprite);
 							this.Items[Index+Direction,Col].Content = null;
-							this.Items[Index+Direction,Col].Content = this.CreatNumberContent(NewValue,DestoryPos);
+							this.Items[Index+Direction,Col].Content = this.LastCreatContent = this.CreatNumberContent(NewValue,DestoryPos);
 
 							Index+=Direction;
 
@@ -1214,7 +1217,7 @@ public class TablePanel : MonoBehaviour
 
 							if(this.LastCreatVaule>0)
 							{
-								if(this.LastCreatVaule==DesContent.Value)
+								if(this.LastCreatContent==DesContent)
 								{
 									break;
 								}	
@@ -1235,7 +1238,7 @@ public class TablePanel : MonoBehaviour
 							
 							GameObject.Destroy(this.Items[Index+Direction,Col].Content.NumberSprite);
 							this.Items[Index+Direction,Col].Content = null;
-							this.Items[Index+Direction,Col].Content = this.CreatNumberContent(NewValue,DestoryPos);
+							this.Items[Index+Direction,Col].Content = this.LastCreatContent = this.CreatNumberContent(NewValue,DestoryPos);
 							
 							Index+=Direction;
 							
