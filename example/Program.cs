@@ -56,8 +56,9 @@ public static class Game
 			else if (Words[0] == "home") Host.Pause(true);
 			else if (Words[0] == "click")
 			{
-				GameObject.Find(Words[1]).SendMessage("OnPress", true);
-				GameObject.Find(Words[1]).SendMessage("OnClick");
+				GameObject Button = GameObject.Find(Words[1]);
+				Button.SendMessage("OnPress", true);
+				Button.SendMessage("OnClick");
 			}
 			else if (Words[0] == "send") GameObject.Find(Words[1]).SendMessage(Words[2], Words.Length > 3 ? Argument(Words[3]) : null);
 			else Console.WriteLine("unknown command: " + command);

@@ -19,10 +19,10 @@ class ScoreServer
 			using (StreamReader Reader = new StreamReader(Client.GetStream()))
 			{
 				// "GET http://scores.example/interface/bbg/sava_top?name=..&key=..&score=..&leve=.. HTTP/1.1"
-				string Target = Reader.ReadLine().Split(' ')[1];
+				Uri Target = new Uri(Reader.ReadLine().Split(' ')[1]);
 				while (Reader.ReadLine() != "") { }
-				var Fields = HttpUtility.ParseQueryString(new Uri(Target).Query);
-				Console.WriteLine(new Uri(Target).AbsolutePath + ": name " + Fields["name"] + ", key " + Fields["key"] + ", score " + Fields["score"] + ", leve " + Fields["leve"]);
+				var Fields = HttpUtility.ParseQueryString(Target.Query);
+				Console.WriteLine(Target.AbsolutePath + ": name " + Fields["name"] + ", key " + Fields["key"] + ", score " + Fields["score"] + ", leve " + Fields["leve"]);
 				StreamWriter Writer = new StreamWriter(Client.GetStream());
 				Writer.Write("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nOK");
 				Writer.Flush();
