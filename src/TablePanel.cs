@@ -18,8 +18,8 @@ public class TablePanel : MonoBehaviour
 
 	private List<int> InitIndex;
 
-	// 检测当前游戏是否结束
-	private bool IsGameOver = false;
+	// Whether the board has no empty cell left for a new tile
+	private bool IsBoardFull = false;
 
 	private GameObject ItemObj;
 	private bool IsActive = false;
@@ -28,9 +28,9 @@ public class TablePanel : MonoBehaviour
 	private int[,] ValueArr;
 
 	// 每次滑动产生的最新的数字
-	private int LastCreatVaule = 0;
+	private int LastCreatedValue = 0;
 	// The tile that the last merge created.
-	private NumberContent LastCreatContent;
+	private NumberContent LastCreatedContent;
 
 	/// <summary>
 	/// Cell (i,j) sits at x = 50 + SizeX*j and y = -50 - SizeY*i. For example, cell (3,3) is at
@@ -51,11 +51,11 @@ public class TablePanel : MonoBehaviour
 	
 	private bool IsVictory = false;
 
-	private int BestLeve = 2;
-	private int NowLeve = 2;
-	private string BestLeveKey = "BestLeve";
+	private int BestLevel = 2;
+	private int NowLevel = 2;
+	private string BestLevelKey = "BestLeve";
 	private string BestScoreKey = "BestScore";
-	private string RecodeKey = "PlayerKey";
+	private string RecordKey = "PlayerKey";
 	public AudioClip[] AudioArray;
 
 	private int MergeAudioIndex = 0;
@@ -65,26 +65,26 @@ public class TablePanel : MonoBehaviour
 	private int SizeY = 104;
 	private int SizeX = 104;
 	private bool OpenAside = false;
-	private int DestoryAsideLeve = 4;
+	private int DestroyAsideLevel = 4;
 	private string HelpColdKey = "ColdRoom";
 	private string HelpEmperorKey = "EmperorKey";
-	private bool HelpColdisOpen = false;
-	private bool HelpEmperorisOpen = false;
+	private bool HelpColdIsOpen = false;
+	private bool HelpEmperorIsOpen = false;
 
 	private void Awake()
 	{
 		// This must run before Start, because InitNumberItem reads InitIndex when no saved record
 		// exists.
 		this.InitNumberIndex();
-		int IsOpenHelpCold = PlayerPrefs.GetInt(HelpColdKey,0);
-		if(IsOpenHelpCold>0)
+		int IsOpenHelp = PlayerPrefs.GetInt(HelpColdKey,0);
+		if(IsOpenHelp>0)
 		{
-			HelpColdisOpen = true;
+			HelpColdIsOpen = true;
 		}
-		IsOpenHelpCold  = PlayerPrefs.GetInt(HelpEmperorKey,0);
-		if(IsOpenHelpCold>0)
+		IsOpenHelp  = PlayerPrefs.GetInt(HelpEmperorKey,0);
+		if(IsOpenHelp>0)
 		{
-			HelpEmperorisOpen = true;
+			HelpEmperorIsOpen = true;
 		}
 	}
 
@@ -105,7 +105,7 @@ public class TablePanel : MonoBehaviour
 		// resets must come first.
 		this.NowScore = 0;
 		this.LastNowScore = 0;
-		this.NowLeve = 2;
+		this.NowLevel = 2;
 		this.IsVictory = false;
 		
 		this.MergeAudioIndex = 0;
@@ -126,7 +126,7 @@ public class TablePanel : MonoBehaviour
 		this.BestScore = PlayerPrefs.GetInt(this.BestScoreKey,0);
 		this.BestScoreLabel.text = this.BestScore.ToString();
 
-		this.BestLeve = PlayerPrefs.GetInt(this.BestLeveKey,2);
+		this.BestLevel = PlayerPrefs.GetInt(this.BestLevelKey,2);
 
 		this.FatherPanel = GameObject.Find("Panel").GetComponent<Panel>();
 	}
@@ -219,21 +219,21 @@ public class TablePanel : MonoBehaviour
 	private bool  RecoverPlayerData()
 	{
 		// 获取存储数据
-		string RecodeJson = PlayerPrefs.GetString(this.RecodeKey,string.Empty);
+		string RecordJson = PlayerPrefs.GetString(this.RecordKey,string.Empty);
 
 		// No stored record means a fresh game. The caller then builds the board with two starting
 		// tiles.
-		if(RecodeJson==null || RecodeJson==string.Empty)
+		if(RecordJson==null || RecordJson==string.Empty)
 		{
 			return false;
 		}
 
 		// 解析
-		PlayerData playData = LitJson.JsonMapper.ToObject<PlayerData>(RecodeJson);
+		PlayerData playData = LitJson.JsonMapper.ToObject<PlayerData>(RecordJson);
 
 		this.NowScore = playData.Score;
 		this.LastNowScore = playData.Score;
-		this.NowLeve = playData.Leve;
+		this.NowLevel = playData.Leve;
 		this.ValueArr = new int[Rows,Columns];
 		int Index = 0;
 		for(int i=0;i<Rows;i++)
@@ -241,7 +241,7 @@ public class TablePanel : MonoBehaviour
 			for(int j=0;j<Columns;j++)
 			{
 				// DataArr must hold at least Rows*Columns entries in the same row-major order that
-				// SavaPlayerData writes.
+				// SavePlayerData writes.
 				this.ValueArr[i,j] = playData.DataArr[Index];
 				Index++;
 			}
@@ -256,11 +256,11 @@ public class TablePanel : MonoBehaviour
 	/// <summary>
 	/// 保存游戏数据
 	/// </summary>
-	public void  SavaPlayerData()
+	public void  SavePlayerData()
 	{
 		PlayerData playData = new PlayerData();
 		playData.Score = this.NowScore;
-		playData.Leve =this.NowLeve;
+		playData.Leve =this.NowLevel;
 		playData.DataArr = new int[Rows*Columns];
 
 		int Index = 0;
@@ -282,7 +282,7 @@ public class TablePanel : MonoBehaviour
 		}
 
 		string Json = LitJson.JsonMapper.ToJson(playData);
-		PlayerPrefs.SetString(this.RecodeKey,Json);
+		PlayerPrefs.SetString(this.RecordKey,Json);
 	}
 
 	/// <summary>
@@ -296,7 +296,6 @@ public class TablePanel : MonoBehaviour
 		{
 			this.Items = new NumberItem[Rows,Columns];
 			Vector3 Pos = this.FirstPos;
-			int Index = 0;
 			for(int i=0;i<Rows;i++)
 			{
 				Pos.x = this.FirstPos.x;
@@ -307,7 +306,6 @@ public class TablePanel : MonoBehaviour
 					item.Content = null;
 
 					Pos.x+=this.SizeX;
-					Index++;
 					this.Items[i,j]=item;
 				}
 				
@@ -334,7 +332,7 @@ public class TablePanel : MonoBehaviour
 					this.Items[i,j].Content = null;
 				}else
 				{
-					this.Items[i,j].Content = this.CreatNumberContent(this.ValueArr[i,j],this.Items[i,j].LocalPos);
+					this.Items[i,j].Content = this.CreateNumberContent(this.ValueArr[i,j],this.Items[i,j].LocalPos);
 				}
 			}
 		}
@@ -347,9 +345,9 @@ public class TablePanel : MonoBehaviour
 	public void RePlay()
 	{
 		// The best level is raised before SaveData stores it.
-		if(this.BestLeve<this.NowLeve)
+		if(this.BestLevel<this.NowLevel)
 		{
-			this.BestLeve = this.NowLeve;
+			this.BestLevel = this.NowLevel;
 		}
 
 		// 销毁当当前的数字
@@ -374,7 +372,7 @@ public class TablePanel : MonoBehaviour
 		this.IsVictory =false;
 		this.NowScore = 0;
 		this.LastNowScore = 0;
-		this.NowLeve = 2;
+		this.NowLevel = 2;
 
 		this.NowScoreLabel.text = "0";
 		this.BestScoreLabel.text = this.BestScore.ToString();
@@ -389,10 +387,10 @@ public class TablePanel : MonoBehaviour
 	public void SaveData(bool IsReplay = false)
 	{
 		PlayerPrefs.SetInt(this.BestScoreKey,this.BestScore);
-		PlayerPrefs.SetInt(this.BestLeveKey,this.BestLeve);
+		PlayerPrefs.SetInt(this.BestLevelKey,this.BestLevel);
 
 		if(!IsReplay)
-			this.SavaPlayerData();
+			this.SavePlayerData();
 
 		// The Panel must sit on the grandparent of this object, because it supplies the device
 		// name and player key.
@@ -401,16 +399,16 @@ public class TablePanel : MonoBehaviour
 		string Params = "name="+WWW.EscapeURL(panel.DeviceName,Encoding.UTF8);
 		Params+="&key="+panel.PlayerKey;
 		Params+="&score="+this.BestScore.ToString();
-		Params+="&leve="+this.BestLeve.ToString();
+		Params+="&leve="+this.BestLevel.ToString();
 		// The upload runs as a coroutine, so saving never waits on the network.
-		this.StartCoroutine(this.SavaToNet(Params));
+		this.StartCoroutine(this.SaveToNet(Params));
 	}
 	
-	IEnumerator  SavaToNet(string Params)
+	IEnumerator  SaveToNet(string Params)
 	{
-		string SavaUrl = "http://scores.example/interface/bbg/sava_top";
-		SavaUrl+="?"+Params;
-		WWW www = new WWW(SavaUrl);
+		string SaveUrl = "http://scores.example/interface/bbg/sava_top";
+		SaveUrl+="?"+Params;
+		WWW www = new WWW(SaveUrl);
         yield return www;
 		
         // The result is only logged. A failed upload is not retried.
@@ -455,14 +453,14 @@ public class TablePanel : MonoBehaviour
 	{
 		// Returns true only when no cell is empty and no tile equals its right or lower neighbour.
 		// Checking those two neighbours covers every adjacent pair.
-		bool IsActive = false;
+		bool CanMove = false;
 		for(int i=0;i<Rows;i++)
 		{
 			for(int j=0;j<Columns;j++)
 			{
 				if(this.Items[i,j].Content==null)
 				{
-					IsActive =true;
+					CanMove =true;
 					break;
 				}else
 				{
@@ -470,13 +468,13 @@ public class TablePanel : MonoBehaviour
 					{
 						if(this.Items[i+1,j].Content==null)
 						{
-							IsActive = true;
+							CanMove = true;
 							break;
 						}
 
 						if(this.Items[i,j].Content.Value==this.Items[i+1,j].Content.Value)
 						{
-							IsActive =true;
+							CanMove =true;
 							break;
 						}
 					}
@@ -485,31 +483,31 @@ public class TablePanel : MonoBehaviour
 					{
 						if(this.Items[i,j+1].Content==null)
 						{
-							IsActive = true;
+							CanMove = true;
 							break;
 						}
 
 						if(this.Items[i,j].Content.Value==this.Items[i,j+1].Content.Value)
 						{
-							IsActive =true;
+							CanMove =true;
 							break;
 						}
 					}
 				}
 			}
-			if(IsActive)break;
+			if(CanMove)break;
 		}
-		if(IsActive) return false;
+		if(CanMove) return false;
 		return true;
 	}
 
-	public void  DeleteItemByPos(Vector3 ItemPo)
+	public void  DeleteItemByPos(Vector3 ItemPos)
 	{
 		for(int i=0;i<Rows;i++)
 		{
 			for(int j=0;j<Columns;j++)
 			{
-				if(ItemPo.Equals(this.Items[i,j].LocalPos))
+				if(ItemPos.Equals(this.Items[i,j].LocalPos))
 				{
 					GameObject.Destroy(this.Items[i,j].Content.NumberSprite);
 					this.Items[i,j].Content = null;
@@ -539,21 +537,21 @@ public class TablePanel : MonoBehaviour
 		// The 0.2 s wait matches the delayed Destroy of merged sprites, so the emptiness check
 		// sees the settled board.
 		yield return new WaitForSeconds(0.2f);
-		this.IsGameOver = true;
+		this.IsBoardFull = true;
 		for(int i=0;i<this.Rows;i++)
 		{
 			for(int j=0;j<this.Columns;j++)
 			{
 				if(this.Items[i,j].Content==null)
 				{
-					this.IsGameOver = false;
+					this.IsBoardFull = false;
 					break;
 				}
 			}
-			if(!this.IsGameOver)break;
+			if(!this.IsBoardFull)break;
 		}
 
-		if(!this.IsGameOver)
+		if(!this.IsBoardFull)
 		{
 			int TotalCount = this.Rows*this.Columns;
 			while(true)
@@ -569,7 +567,7 @@ public class TablePanel : MonoBehaviour
 					Vector3 ItemPos = this.Items[Row,Col].LocalPos;
 					// New tiles are always 2. The spot is recorded so DeleteItem can remove the
 					// most recently spawned tile.
-					this.Items[Row,Col].Content = this.CreatNumberContent(2,ItemPos);
+					this.Items[Row,Col].Content = this.CreateNumberContent(2,ItemPos);
 					this.LastRowIndex = Row;
 					this.LastCellIndex = Col;
 					break;
@@ -630,7 +628,7 @@ public class TablePanel : MonoBehaviour
 				// a 2.
 				if(this.InitIndex.Contains(Index))
 				{
-					item.Content = this.CreatNumberContent(2,Pos);
+					item.Content = this.CreateNumberContent(2,Pos);
 				}else
 				{
 					item.Content = null;
@@ -664,7 +662,7 @@ public class TablePanel : MonoBehaviour
 		}
 	}
 
-	private NumberContent CreatNumberContent(int value,Vector3 Pos)
+	private NumberContent CreateNumberContent(int value,Vector3 Pos)
 	{
 		string Path = "GameObject/";
 		string ObjName = "Item_";
@@ -721,7 +719,7 @@ public class TablePanel : MonoBehaviour
 		{
 			// Reset per row, so the rule that a freshly created tile does not merge again only
 			// applies within one line.
-			this.LastCreatVaule = 0;
+			this.LastCreatedValue = 0;
 			// 左移动
 			if(DirectionX<0)
 			{
@@ -776,10 +774,10 @@ public class TablePanel : MonoBehaviour
 						// 如果不为空，则进行比较
 						if(this.Items[Row,Col].Content==null) break;
 						// A 0 destination removes both tiles, but only when the moving tile is at
-						// least DestoryAsideLeve (4). A 2 stops beside it.
+						// least DestroyAsideLevel (4). A 2 stops beside it.
 						if(DesContent.Value==0)
 						{
-							if(this.Items[Row,Col].Content.Value<DestoryAsideLeve) break;
+							if(this.Items[Row,Col].Content.Value<DestroyAsideLevel) break;
 							Vector3 EndPos =  this.Items[Row,Index+Direction].LocalPos;
 							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,EndPos);
 							Tween.Play();
@@ -810,9 +808,9 @@ public class TablePanel : MonoBehaviour
 							}
 							// Stops a freshly created tile from merging again in the same line.
 							// For example, 2,2,4 swiped left gives 4,4, not 8.
-							if(this.LastCreatVaule>0)
+							if(this.LastCreatedValue>0)
 							{
-								if(this.LastCreatContent==DesContent)
+								if(this.LastCreatedContent==DesContent)
 								{
 									break;
 								}	
@@ -826,23 +824,23 @@ public class TablePanel : MonoBehaviour
 
 							//产生一个新的Content
 							int NewValue = this.Items[Row,Col].Content.Value*2;
-							Vector3 DestoryPos =  this.Items[Row,Index+Direction].LocalPos;
-							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,DestoryPos);
+							Vector3 DestroyPos =  this.Items[Row,Index+Direction].LocalPos;
+							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,DestroyPos);
 							Tween.Play();
 
 							GameObject.Destroy(this.Items[Row,Col].Content.NumberSprite,0.2f);
 							this.Items[Row,Col].Content = null;
 							GameObject.Destroy(this.Items[Row,Index+Direction].Content.NumberSprite);
 							this.Items[Row,Index+Direction].Content = null;
-							this.Items[Row,Index+Direction].Content = this.LastCreatContent = this.CreatNumberContent(NewValue,DestoryPos);
+							this.Items[Row,Index+Direction].Content = this.LastCreatedContent = this.CreateNumberContent(NewValue,DestroyPos);
 
 							// 记录上一次产生的number 
-							this.LastCreatVaule = NewValue;
+							this.LastCreatedValue = NewValue;
 
 
-							if(this.LastCreatVaule>this.NowLeve)
+							if(this.LastCreatedValue>this.NowLevel)
 							{
-								this.NowLeve = this.LastCreatVaule;
+								this.NowLevel = this.LastCreatedValue;
 							}
 
 							// 音频效果
@@ -851,7 +849,7 @@ public class TablePanel : MonoBehaviour
 								this.MergeAudioIndex = 2;
 							}
 
-							this.NowScore+=this.LastCreatVaule;
+							this.NowScore+=this.LastCreatedValue;
 
 							Index+=Direction;
 
@@ -885,7 +883,7 @@ public class TablePanel : MonoBehaviour
 						if(DesContent.Value==0)
 						{
 
-							if(this.Items[Row,Col].Content.Value<DestoryAsideLeve) break;
+							if(this.Items[Row,Col].Content.Value<DestroyAsideLevel) break;
 
 							Vector3 EndPos =  this.Items[Row,Index+Direction].LocalPos;
 							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,EndPos);
@@ -914,9 +912,9 @@ public class TablePanel : MonoBehaviour
 								break;
 							}
 
-							if(this.LastCreatVaule>0)
+							if(this.LastCreatedValue>0)
 							{
-								if(this.LastCreatContent==DesContent)
+								if(this.LastCreatedContent==DesContent)
 								{
 									break;
 								}	
@@ -931,8 +929,8 @@ public class TablePanel : MonoBehaviour
 							//产生一个新的Content
 							int NewValue = this.Items[Row,Col].Content.Value*2;
 
-							Vector3 DestoryPos =  this.Items[Row,Index+Direction].LocalPos;
-							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,DestoryPos);
+							Vector3 DestroyPos =  this.Items[Row,Index+Direction].LocalPos;
+							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,DestroyPos);
 							Tween.Play();
 
 							GameObject.Destroy(this.Items[Row,Col].Content.NumberSprite,0.2f);
@@ -940,17 +938,17 @@ public class TablePanel : MonoBehaviour
 							
 							GameObject.Destroy(this.Items[Row,Index+Direction].Content.NumberSprite);
 							this.Items[Row,Index+Direction].Content = null;
-							this.Items[Row,Index+Direction].Content = this.LastCreatContent = this.CreatNumberContent(NewValue,DestoryPos);
+							this.Items[Row,Index+Direction].Content = this.LastCreatedContent = this.CreateNumberContent(NewValue,DestroyPos);
 
 							
 
 							// 记录上一次产生的number 
-							this.LastCreatVaule = NewValue;
+							this.LastCreatedValue = NewValue;
 
 
-							if(this.LastCreatVaule>this.NowLeve)
+							if(this.LastCreatedValue>this.NowLevel)
 							{
-								this.NowLeve = this.LastCreatVaule;
+								this.NowLevel = this.LastCreatedValue;
 							}
 
 
@@ -961,7 +959,7 @@ public class TablePanel : MonoBehaviour
 								this.MergeAudioIndex = 2;
 							}
 
-							this.NowScore+=this.LastCreatVaule;
+							this.NowScore+=this.LastCreatedValue;
 							Index+=Direction;
 							this.IsActive = true;
 
@@ -1023,7 +1021,7 @@ public class TablePanel : MonoBehaviour
 		// toward the last row.
 		for(int j=0;j<this.Columns;j++)
 		{
-			this.LastCreatVaule = 0;
+			this.LastCreatedValue = 0;
 			// 上
 			if(DirectionY>0)
 			{
@@ -1082,7 +1080,7 @@ public class TablePanel : MonoBehaviour
 						if(this.Items[Row,Col].Content==null) break;
 						if(DesContent.Value==0)
 						{
-							if(this.Items[Row,Col].Content.Value<DestoryAsideLeve) break;
+							if(this.Items[Row,Col].Content.Value<DestroyAsideLevel) break;
 							
 							Vector3 EndPos =  this.Items[Index+Direction,Col].LocalPos;
 							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,EndPos);
@@ -1112,9 +1110,9 @@ public class TablePanel : MonoBehaviour
 							}
 
 							// The same merge-once rule per column as the horizontal case.
-							if(this.LastCreatVaule>0)
+							if(this.LastCreatedValue>0)
 							{
-								if(this.LastCreatContent==DesContent)
+								if(this.LastCreatedContent==DesContent)
 								{
 									break;
 								}	
@@ -1127,8 +1125,8 @@ public class TablePanel : MonoBehaviour
 							}
 							//产生一个新的Content
 							int NewValue = this.Items[Row,Col].Content.Value*2;
-							Vector3 DestoryPos =  this.Items[Index+Direction,Col].LocalPos;
-							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,DestoryPos);
+							Vector3 DestroyPos =  this.Items[Index+Direction,Col].LocalPos;
+							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,DestroyPos);
 							Tween.Play();
 
 							GameObject.Destroy(this.Items[Row,Col].Content.NumberSprite,0.2f);
@@ -1136,16 +1134,16 @@ public class TablePanel : MonoBehaviour
 
 							GameObject.Destroy(this.Items[Index+Direction,Col].Content.NumberSprite);
 							this.Items[Index+Direction,Col].Content = null;
-							this.Items[Index+Direction,Col].Content = this.LastCreatContent = this.CreatNumberContent(NewValue,DestoryPos);
+							this.Items[Index+Direction,Col].Content = this.LastCreatedContent = this.CreateNumberContent(NewValue,DestroyPos);
 
 							Index+=Direction;
 
 							// 记录上一次产生的number 
-							this.LastCreatVaule = NewValue;
+							this.LastCreatedValue = NewValue;
 
-							if(this.LastCreatVaule>this.NowLeve)
+							if(this.LastCreatedValue>this.NowLevel)
 							{
-								this.NowLeve = this.LastCreatVaule;
+								this.NowLevel = this.LastCreatedValue;
 							}
 
 							// 音频效果
@@ -1154,7 +1152,7 @@ public class TablePanel : MonoBehaviour
 								this.MergeAudioIndex = 2;
 							}
 
-							this.NowScore+=this.LastCreatVaule;
+							this.NowScore+=this.LastCreatedValue;
 							
 							this.IsActive = true;
 
@@ -1186,7 +1184,7 @@ public class TablePanel : MonoBehaviour
 						if(DesContent.Value==0)
 						{
 
-							if(this.Items[Row,Col].Content.Value<DestoryAsideLeve) break;
+							if(this.Items[Row,Col].Content.Value<DestroyAsideLevel) break;
 
 							Vector3 EndPos =  this.Items[Index+Direction,Col].LocalPos;
 							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,EndPos);
@@ -1215,9 +1213,9 @@ public class TablePanel : MonoBehaviour
 								break;
 							}
 
-							if(this.LastCreatVaule>0)
+							if(this.LastCreatedValue>0)
 							{
-								if(this.LastCreatContent==DesContent)
+								if(this.LastCreatedContent==DesContent)
 								{
 									break;
 								}	
@@ -1229,8 +1227,8 @@ public class TablePanel : MonoBehaviour
 							}
 							//产生一个新的Content
 							int NewValue = this.Items[Row,Col].Content.Value*2;
-							Vector3 DestoryPos =  this.Items[Index+Direction,Col].LocalPos;
-							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,DestoryPos);
+							Vector3 DestroyPos =  this.Items[Index+Direction,Col].LocalPos;
+							TweenPosition Tween = TweenPosition.Begin(this.Items[Row,Col].Content.NumberSprite,0.1f,DestroyPos);
 							Tween.Play();
 							
 							GameObject.Destroy(this.Items[Row,Col].Content.NumberSprite,0.2f);
@@ -1238,16 +1236,16 @@ public class TablePanel : MonoBehaviour
 							
 							GameObject.Destroy(this.Items[Index+Direction,Col].Content.NumberSprite);
 							this.Items[Index+Direction,Col].Content = null;
-							this.Items[Index+Direction,Col].Content = this.LastCreatContent = this.CreatNumberContent(NewValue,DestoryPos);
+							this.Items[Index+Direction,Col].Content = this.LastCreatedContent = this.CreateNumberContent(NewValue,DestroyPos);
 							
 							Index+=Direction;
 							
 							// 记录上一次产生的number 
-							this.LastCreatVaule = NewValue;
+							this.LastCreatedValue = NewValue;
 							
-							if(this.LastCreatVaule>this.NowLeve)
+							if(this.LastCreatedValue>this.NowLevel)
 							{
-								this.NowLeve = this.LastCreatVaule;
+								this.NowLevel = this.LastCreatedValue;
 							}
 
 							// 音频效果
@@ -1256,7 +1254,7 @@ public class TablePanel : MonoBehaviour
 								this.MergeAudioIndex = 2;
 							}
 
-							this.NowScore+=this.LastCreatVaule;
+							this.NowScore+=this.LastCreatedValue;
 							
 							this.IsActive = true;
 
