@@ -47,8 +47,8 @@ public class DSetting : MonoBehaviour {
 	//Open the Help Dailogue
 	private void OpenHelp()
 	{
-		string ResouceSource="UIRes/Help";
-		GameObject newObj=Resources.Load<GameObject>(ResouceSource);
+		string ResourcePath="UIRes/Help";
+		GameObject newObj=Resources.Load<GameObject>(ResourcePath);
 		var NewDialogue=Instantiate(newObj) as GameObject;
 		NewDialogue.transform.parent=this.transform;
 		NewDialogue.transform.localScale=new Vector3(1,1,1);

@@ -17,11 +17,10 @@ public class FileHelper
 	{
 		// FileMode.Create replaces any existing file. WriteLine adds a line break after the
 		// content.
-		string filstr=path+"//"+name;//file location
-		string filcontent=JsonStr;//file content
-		FileStream NewStrem=new FileStream(filstr,FileMode.Create);
-		StreamWriter NewWriter=new StreamWriter(NewStrem);
-		NewWriter.WriteLine(filcontent);//Writer
+		string FilePath=path+"//"+name;//file location
+		FileStream NewStream=new FileStream(FilePath,FileMode.Create);
+		StreamWriter NewWriter=new StreamWriter(NewStream);
+		NewWriter.WriteLine(JsonStr);//Writer
 		NewWriter.Close();
 		NewWriter.Dispose();
 	}

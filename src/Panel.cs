@@ -7,7 +7,7 @@ public class Panel : MonoBehaviour {
 	AndroidJavaObject JavaObject;
 	void Start () {//Start in here we link the PlayerName and Onect Contoller
 		//In here We uese the Save the name like the Start of Project need the clean Data
-		DeviceName=PlayerPrefs.GetString(Savekey,string.Empty);
+		DeviceName=PlayerPrefs.GetString(NameKey,string.Empty);
 		//Get the table panel
 		Table=base.transform.FindChild("Content/TablePanel").GetComponent<TablePanel>();
 
@@ -45,7 +45,7 @@ public class Panel : MonoBehaviour {
 		// A pause while OnOrder is true skips the save and exit. AndroidCallBack clears the flag.
 		if(IsPause&&!OnOrder){//这个地方是Android平台的home键，所以让其退出，然后让切换回来的时候再打开Application
 				Table.SaveData(false);
-				OnFous=false;
+				HasFocus=false;
 				JavaObject.Call("OnExitByHome");
 		}
 	}
@@ -53,36 +53,36 @@ public class Panel : MonoBehaviour {
 	{
 	}
 
-	private string Savekey="PlayerNameKey";
+	private string NameKey="PlayerNameKey";
 	public string DeviceName;//only Name on my games
 	public string PlayerKey;//Only ID For Games Userd
 	//open the seting button
 	public void OpenSeting()
 	{
-		string ResouceSource="UIRes/Seting";
-		GameObject newObj=Resources.Load<GameObject>(ResouceSource);
+		string ResourcePath="UIRes/Seting";
+		GameObject newObj=Resources.Load<GameObject>(ResourcePath);
 		var NewDialogue=Instantiate(newObj) as GameObject;
 		NewDialogue.transform.parent=this.transform;
 		NewDialogue.transform.localScale=new Vector3(0.9f,0.9f,0.9f);
 		DialogueOpen=true;
 	}
 	private TablePanel Table;
-	bool OnFous=true;
+	bool HasFocus=true;
 	//Between Games Callback
 	public bool OnOrder=false;//Back call Output log is user is buy items or NULL
 	public void AndroidCallBack(string OrderStatus)
 	{
 		// Expects "Status&Count". For example, "Delete&1" deletes an item. A count of zero changes
 		// nothing but OnOrder.
-		string[] Temp=OrderStatus.Split(new char[]{'&'});//遇到&符号就分割
-		if(Temp.Length<2)return ;
-		int ItemCount=int.Parse(Temp[1]);
-		if(Temp[0]=="Delete"&&ItemCount>0)
+		string[] Parts=OrderStatus.Split(new char[]{'&'});//遇到&符号就分割
+		if(Parts.Length<2)return ;
+		int ItemCount=int.Parse(Parts[1]);
+		if(Parts[0]=="Delete"&&ItemCount>0)
 		{
 			Table.DeleteItem();
 		}
 		//Binding butons who to buy
-		if(Temp[0]=="Reback"&&ItemCount>0)
+		if(Parts[0]=="Reback"&&ItemCount>0)
 		{
 			Table.Reback();//Show the First Screen Changes
 		}
@@ -93,13 +93,13 @@ public class Panel : MonoBehaviour {
 	public void AndroidSetUser(string Params)
 	{
 		// Expects "key&name". A name saved in PlayerPrefs wins over the one sent here.
-		string[] Temp=Params.Split(new char[]{'&'});
-		if(Temp.Length<2)return ;//check the empty
-		this.PlayerKey=Temp[0];//put the value in inside
+		string[] Parts=Params.Split(new char[]{'&'});
+		if(Parts.Length<2)return ;//check the empty
+		this.PlayerKey=Parts[0];//put the value in inside
 		//we need the second value . Nameothers it will be change.
 		if(DeviceName==string.Empty)
 		{
-			DeviceName=Temp[1];
+			DeviceName=Parts[1];
 		}
 	}
 }
